@@ -1,0 +1,12 @@
+#if NETSTANDARD2_0
+namespace System.Runtime.CompilerServices
+{
+    using System.Runtime.CompilerServices;
+
+    sealed class IsReadOnlyAttribute : Attribute
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public IsReadOnlyAttribute() { }
+    }
+}
+#endif
