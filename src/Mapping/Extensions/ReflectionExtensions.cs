@@ -16,27 +16,27 @@ namespace Mapping.Extensions
     internal static class ReflectionExtensions
     {
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static object GetDefaultValue(this object a)
+		public static object GetDefaultValue(this object parameter)
 		{
-			return ReadDefaultValue(a);
+			return ReadDefaultValue(parameter);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static object MapMember(this object a, object o, object x, object y)
+		public static object MapMember(this object context, object member, object value, object destination)
 		{
-			return InvokeMapMemberWithArgs(a, o, x, y);
+			return InvokeMapMemberWithArgs(context, member, value, destination);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static object MapMember(this object a, object o, object x)
+		public static object MapMember(this object context, object member, object value)
 		{
-			return InvokeMapMember(a, o, x);
+			return InvokeMapMember(context, member, value);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool IsDynamic(this object a)
+		public static bool IsDynamic(this object obj)
 		{
-			return InvokeIsDynamic(a);
+			return InvokeIsDynamic(obj);
 		}
 
 		/// <summary>
@@ -44,97 +44,97 @@ namespace Mapping.Extensions
 		/// overload.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool IsDynamic(this Type a)
+		public static bool IsDynamic(this Type type)
 		{
-			return InvokeIsDynamicType(a);
+			return InvokeIsDynamicType(type);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static void SetMemberValue(this object a, object o, object x)
+		public static void SetMemberValue(this object propertyOrField, object target, object value)
 		{
-			InvokeSetMemberValue(a, o, x);
+			InvokeSetMemberValue(propertyOrField, target, value);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static object GetMemberValue(this object a, object o)
+		public static object GetMemberValue(this object propertyOrField, object target)
 		{
-			return InvokeGetMemberValue(a, o);
+			return InvokeGetMemberValue(propertyOrField, target);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-        public static IEnumerable<MemberInfo> GetMemberPath(Type a, object o)
+        public static IEnumerable<MemberInfo> GetMemberPath(Type type, object fullMemberName)
         {
-            return ReflectionHelper.GetMemberPath(a, (string)o);
+            return ReflectionHelper.GetMemberPath(type, (string)fullMemberName);
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static MemberInfo GetFieldOrProperty(this object a)
+		public static MemberInfo GetFieldOrProperty(this object expression)
 		{
-			return (MemberInfo)InvokeGetFieldOrProperty(a);
+			return (MemberInfo)InvokeGetFieldOrProperty(expression);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-        public static MemberInfo FindProperty(object a)
+        public static MemberInfo FindProperty(object lambdaExpression)
         {
-            return (MemberInfo)InvokeFindProperty(a);
+            return (MemberInfo)InvokeFindProperty(lambdaExpression);
         }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Type GetMemberType(this object a)
+		public static Type GetMemberType(this object memberInfo)
 		{
-			return InvokeGetMemberType(a);
+			return InvokeGetMemberType(memberInfo);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static Type ReplaceItemType(this Type a, Type o, Type x)
+		public static Type ReplaceItemType(this Type targetType, Type oldType, Type newType)
 		{
-			return InvokeReplaceItemType(a, o, x);
+			return InvokeReplaceItemType(targetType, oldType, newType);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static IEnumerable<TypeInfo> GetDefinedTypes(this object a)
+		public static IEnumerable<TypeInfo> GetDefinedTypes(this object assembly)
 		{
 			// The receiver must be an Assembly; the cast fails for any other object, and a null
 			// receiver throws NullReferenceException when DefinedTypes is read.
-			return ((Assembly)a).DefinedTypes;
+			return ((Assembly)assembly).DefinedTypes;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool HasDefaultValue(this object a)
+		public static bool HasDefaultValue(this object parameter)
 		{
-			return InvokeHasDefaultValue(a);
+			return InvokeHasDefaultValue(parameter);
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-		public static bool IsConstructedGenericType(this Type a)
+		public static bool IsConstructedGenericType(this Type type)
 		{
-			return a.IsConstructedGenericType;
+			return type.IsConstructedGenericType;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ReadDefaultValue(object a)
+		internal static object ReadDefaultValue(object parameter)
 		{
-			return ReflectionHelper.GetDefaultValue((ParameterInfo)a);
+			return ReflectionHelper.GetDefaultValue((ParameterInfo)parameter);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object InvokeMapMemberWithArgs(object a, object o, object x, object y)
+		internal static object InvokeMapMemberWithArgs(object context, object member, object value, object destination)
 		{
-			// Argument order is context, member, then the two passed-through values; swapping a
-			// and o fails at the casts.
-			return ReflectionHelper.MapMember((ResolutionContext)a, (MemberInfo)o, x, y);
+			// Argument order is context, member, then the two passed-through values; swapping
+			// context and member fails at the casts.
+			return ReflectionHelper.MapMember((ResolutionContext)context, (MemberInfo)member, value, destination);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object InvokeMapMember(object a, object o, object x)
+		internal static object InvokeMapMember(object context, object member, object value)
 		{
-			return ReflectionHelper.MapMember((ResolutionContext)a, (MemberInfo)o, x);
+			return ReflectionHelper.MapMember((ResolutionContext)context, (MemberInfo)member, value);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool InvokeIsDynamic(object a)
+		internal static bool InvokeIsDynamic(object obj)
 		{
-			return ReflectionHelper.IsDynamic(a);
+			return ReflectionHelper.IsDynamic(obj);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -144,35 +144,35 @@ namespace Mapping.Extensions
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void InvokeSetMemberValue(object a, object o, object x)
+		internal static void InvokeSetMemberValue(object propertyOrField, object target, object value)
 		{
 			// The member comes first and the target object second, the reverse of the extension
 			// receiver order a reader might expect.
-			ReflectionHelper.SetMemberValue((MemberInfo)a, o, x);
+			ReflectionHelper.SetMemberValue((MemberInfo)propertyOrField, target, value);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object InvokeGetMemberValue(object a, object o)
+		internal static object InvokeGetMemberValue(object propertyOrField, object target)
 		{
-			return ReflectionHelper.GetMemberValue((MemberInfo)a, o);
+			return ReflectionHelper.GetMemberValue((MemberInfo)propertyOrField, target);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object InvokeGetFieldOrProperty(object a)
+		internal static object InvokeGetFieldOrProperty(object expression)
 		{
-			return ReflectionHelper.GetFieldOrProperty((LambdaExpression)a);
+			return ReflectionHelper.GetFieldOrProperty((LambdaExpression)expression);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object InvokeFindProperty(object a)
+		internal static object InvokeFindProperty(object lambdaExpression)
 		{
-			return ReflectionHelper.FindProperty((LambdaExpression)a);
+			return ReflectionHelper.FindProperty((LambdaExpression)lambdaExpression);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static Type InvokeGetMemberType(object a)
+		internal static Type InvokeGetMemberType(object memberInfo)
 		{
-			return ReflectionHelper.GetMemberType((MemberInfo)a);
+			return ReflectionHelper.GetMemberType((MemberInfo)memberInfo);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -182,11 +182,11 @@ namespace Mapping.Extensions
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool InvokeHasDefaultValue(object a)
+		internal static bool InvokeHasDefaultValue(object parameter)
 		{
 			// Reads the flag directly from ParameterInfo rather than through ReflectionHelper; the
 			// receiver must be a ParameterInfo.
-			return ((ParameterInfo)a).HasDefaultValue;
+			return ((ParameterInfo)parameter).HasDefaultValue;
 		}
     }
 }
