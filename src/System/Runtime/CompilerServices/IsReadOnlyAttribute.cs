@@ -1,8 +1,6 @@
 #if NETSTANDARD2_0
 namespace System.Runtime.CompilerServices
 {
-    using System.Runtime.CompilerServices;
-
     sealed class IsReadOnlyAttribute : Attribute
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
